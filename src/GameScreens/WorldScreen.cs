@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using Zxenlib;
 using Zxenlib.Graphics;
 using Zxenlib.GameScreen;
-using Zxenlib.Collision;
 using ShapeShipper;
 using ShapeShipper.World;
 using Zxenlib.ParticleSystem;
