@@ -35,10 +35,10 @@ namespace ShapeShipper.World
 
         public Cell GetTileFromWorldPosition(int x, int y)
         {
-            // Integer division truncates toward zero, so small negative positions map to column or
-            // row 0 instead of returning null.
-            x /= Game1.WorldTileResolution;
-            y /= Game1.WorldTileResolution;
+            // Floored, so positions left of or above the grid fall outside it rather than on
+            // column or row 0.
+            x = (int)Math.Floor(x / (float)Game1.WorldTileResolution);
+            y = (int)Math.Floor(y / (float)Game1.WorldTileResolution);
 
             return GetTile(x, y);
         }
