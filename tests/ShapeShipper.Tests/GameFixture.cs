@@ -73,12 +73,19 @@ namespace ShapeShipper.Tests
         }
 
         /// <summary>
-        /// Makes new levels until the cells at these offsets from the origin are all free.
+        /// The first cell that fits origin and has the cells at these offsets from it free;
+        /// new levels are made until one has.
         /// </summary>
-        public void NewLevelUntilFree(Func<Cell> origin, params (int dx, int dy)[] offsets)
+        public Cell FindFree(Func<Cell, bool> origin, params (int dx, int dy)[] offsets)
         {
-            while (!offsets.All(o => At(origin(), o.dx, o.dy)?.CanBePlaced == true))
+            while (true)
+            {
+                Cell found = TileWorld.Instance.Cells.Cast<Cell>().FirstOrDefault(cell => origin(cell)
+                    && offsets.All(o => At(cell, o.dx, o.dy)?.CanBePlaced == true));
+                if (found != null)
+                    return found;
                 Manager.ResetWorld();
+            }
         }
 
         /// <summary>
