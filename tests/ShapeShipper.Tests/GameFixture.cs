@@ -73,18 +73,18 @@ namespace ShapeShipper.Tests
         }
 
         /// <summary>
-        /// The first cell that fits origin and has the cells at these offsets from it free;
-        /// new levels are made until one has.
+        /// Makes new levels until one has a cell that fits origin with the cells at these offsets
+        /// from it free, and returns that cell.
         /// </summary>
         public Cell FindFree(Func<Cell, bool> origin, params (int dx, int dy)[] offsets)
         {
             while (true)
             {
+                Manager.ResetWorld();
                 Cell found = TileWorld.Instance.Cells.Cast<Cell>().FirstOrDefault(cell => origin(cell)
                     && offsets.All(o => At(cell, o.dx, o.dy)?.CanBePlaced == true));
                 if (found != null)
                     return found;
-                Manager.ResetWorld();
             }
         }
 
