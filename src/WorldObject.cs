@@ -119,8 +119,12 @@ namespace ShapeShipper
         /// </summary>
         public virtual void Clear()
         {
-            // Clear does not reset the cell's CanBePlaced or OccupyingObject, so the cell stays
-            // marked as taken after this.
+            // The cell is freed, so that another piece can be placed on it.
+            if (OccupiedCell != null)
+            {
+                OccupiedCell.CanBePlaced = true;
+                OccupiedCell.OccupyingObject = null;
+            }
             OccupiedCell = null;
             Neighbors.Clear();
             _effect = null;

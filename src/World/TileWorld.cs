@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Zxenlib;
@@ -69,10 +70,12 @@ namespace ShapeShipper.World
 
         public Cell GetRandomCell()
         {
-            // Random.Next excludes its upper bound, so the last column and row are never picked;
-            // with no free cell this recursion never ends.
-            int x = ZxGame.Random.Next(0, Width - 1);
-            int y = ZxGame.Random.Next(0, Height - 1);
+            // Null when no cell is free, as retrying could then never end. Random.Next excludes
+            // its upper bound, so Width and Height let the last column and row be picked.
+            if (!Cells.Cast<Cell>().Any(c => c.CanBePlaced))
+                return null;
+            int x = ZxGame.Random.Next(0, Width);
+            int y = ZxGame.Random.Next(0, Height);
             Cell cell = GetTile(x, y);
             if (cell != null && cell.CanBePlaced)
                 return cell;

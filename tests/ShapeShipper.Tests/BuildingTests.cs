@@ -60,6 +60,11 @@ namespace ShapeShipper.Tests
             Assert.Same(belt, free.OccupyingObject);
             Assert.False(free.CanBePlaced);
             Assert.Equal(free.WorldPosition, belt.Transform.Position);
+
+            // Clearing the piece frees its tile for another.
+            belt.Clear();
+            Assert.True(free.CanBePlaced);
+            Assert.Null(free.OccupyingObject);
         }
 
         [Fact]

@@ -31,6 +31,12 @@ namespace ShapeShipper.Tests
             Assert.True(manager.Playing);
             Assert.Contains(manager.Ender.RequiredItem, new[] { "cubeitem", "cylinderitem", "prismitem", "sphereitem", "pyramiditem" });
             Assert.Equal("0 / " + manager.Ender.RequiredCount, GameFixture.Hud<Label>("_requiredItemCountLabel").Text);
+
+            // With every cell taken there is no random cell to give, and no endless retry.
+            foreach (Cell cell in manager.World.Cells)
+                cell.CanBePlaced = false;
+            Assert.Null(manager.World.GetRandomCell());
+            manager.ResetWorld();
         }
     }
 }
