@@ -69,7 +69,7 @@ namespace ShapeShipper
             _nextLevelButton.SetPosition(new Vector2(viewWidth - _nextLevelButton.Bounds.Width / 2, _levelCompleteImage.Bounds.Bottom + _padding));
             _nextLevelButton.IsEnabled = false;
             // Regenerates the level when clicked; the button is only enabled while Win is set.
-            _nextLevelButton.D = button => { GameManager.Instance.ResetWorld(); };
+            _nextLevelButton.OnClick = button => { GameManager.Instance.ResetWorld(); };
             _uiManager.RegisterControl(_nextLevelButton);
 
             _legend = new Image("itemlegend", "atlas");
@@ -90,7 +90,7 @@ namespace ShapeShipper
             _beltButton = new Button("belticon", "belticon", "atlas");
             // The hotbar buttons drop any held object before creating a new one, so the player
             // holds at most one unplaced object. Each matches a number key in PlayerInput.
-            _beltButton.D = button =>
+            _beltButton.OnClick = button =>
             {
                 Player p = GameManager.Instance.Player;
                 if (p.ObjectToPlace != null)
@@ -105,7 +105,7 @@ namespace ShapeShipper
             buttons.Add(_beltButton);
 
             _cylinderTransmuter = new Button("cylindertransmutericon", "cylindertransmutericon", "atlas");
-            _cylinderTransmuter.D = button =>
+            _cylinderTransmuter.OnClick = button =>
             {
                 Player p = GameManager.Instance.Player;
                 if (p.ObjectToPlace != null)
@@ -120,7 +120,7 @@ namespace ShapeShipper
             buttons.Add(_cylinderTransmuter);
 
             _prismTransmuter = new Button("prismtransmutericon", "prismtransmutericon", "atlas");
-            _prismTransmuter.D = button =>
+            _prismTransmuter.OnClick = button =>
             {
                 Player p = GameManager.Instance.Player;
                 if (p.ObjectToPlace != null)
@@ -135,7 +135,7 @@ namespace ShapeShipper
             buttons.Add(_prismTransmuter);
 
             _sphereTransmuter = new Button("spheretransmutericon", "spheretransmutericon", "atlas");
-            _sphereTransmuter.D = button =>
+            _sphereTransmuter.OnClick = button =>
             {
                 Player p = GameManager.Instance.Player;
                 if (p.ObjectToPlace != null)
@@ -150,7 +150,7 @@ namespace ShapeShipper
             buttons.Add(_sphereTransmuter);
 
             _pyramidTransmuter = new Button("pyramidtransmutericon", "pyramidtransmutericon", "atlas");
-            _pyramidTransmuter.D = button =>
+            _pyramidTransmuter.OnClick = button =>
             {
                 Player p = GameManager.Instance.Player;
                 if (p.ObjectToPlace != null)

@@ -80,7 +80,7 @@ namespace Zxenlib.UI
     }
 
     /// <summary>
-    /// Shows its hover sprite while the mouse is over it and calls D on a left click there.
+    /// Shows its hover sprite while the mouse is over it and calls OnClick on a left click there.
     /// </summary>
     public class Button : UiControl
     {
@@ -88,7 +88,7 @@ namespace Zxenlib.UI
         private readonly Sprite _hoverSprite;
         private bool _hovered;
 
-        public Action<Button> D;
+        public Action<Button> OnClick;
 
         public Button(string spriteName, string hoverSpriteName, string atlasId)
         {
@@ -102,7 +102,7 @@ namespace Zxenlib.UI
         {
             _hovered = Bounds.Contains(Input.MousePosition);
             if (_hovered && Input.GetButtonDown(0))
-                D(this);
+                OnClick(this);
         }
 
         public override void Draw(SpriteBatch sb)
