@@ -51,8 +51,8 @@ namespace ShapeShipper
         {
             _uiManager = new UiManager();
 
-            // Half the viewport width, used as the horizontal centre for centred controls.
-            int viewWidth = Camera2D.Main.ViewportRect.Width / 2;
+            // Half the viewport width: the horizontal centre for centred controls.
+            int viewCenterX = Camera2D.Main.ViewportRect.Width / 2;
             int viewHeight = Camera2D.Main.ViewportRect.Height;
 
             _completionCountLabel = new Label(Game1.UiFont10, "COMPLETION_LABEL");
@@ -60,13 +60,13 @@ namespace ShapeShipper
             _completionCountLabel.SetPosition(new Vector2(0 + 5, 0 + 10));
 
             _levelCompleteImage = new Image("levelcomplete", "atlas");
-            _levelCompleteImage.SetPosition(new Vector2(viewWidth - _levelCompleteImage.UiSprite.SourceRect.Width / 2, viewHeight / 2 - _levelCompleteImage.UiSprite.SourceRect.Height / 2));
+            _levelCompleteImage.SetPosition(new Vector2(viewCenterX - _levelCompleteImage.UiSprite.SourceRect.Width / 2, viewHeight / 2 - _levelCompleteImage.UiSprite.SourceRect.Height / 2));
             _levelCompleteImage.IsEnabled = false;
             _uiManager.RegisterControl(_levelCompleteImage);
 
             _nextLevelButton = new Button("newgamebutton", "newgamebuttonhover", "atlas");
             // Placed just below the level-complete image, so that image must be positioned first.
-            _nextLevelButton.SetPosition(new Vector2(viewWidth - _nextLevelButton.Bounds.Width / 2, _levelCompleteImage.Bounds.Bottom + _padding));
+            _nextLevelButton.SetPosition(new Vector2(viewCenterX - _nextLevelButton.Bounds.Width / 2, _levelCompleteImage.Bounds.Bottom + _padding));
             _nextLevelButton.IsEnabled = false;
             // Regenerates the level when clicked; the button is only enabled while Win is set.
             _nextLevelButton.OnClick = button => { GameManager.Instance.ResetWorld(); };
@@ -169,7 +169,7 @@ namespace ShapeShipper
             int spacer = 64 + _padding;
             for (int i = 0; i < buttons.Count; i++)
             {
-                buttons[i].SetPosition(new Vector2(viewWidth - (spacer * buttons.Count / 2) + (spacer * i), viewHeight - (buttons[i].Bounds.Height + _padding)));
+                buttons[i].SetPosition(new Vector2(viewCenterX - (spacer * buttons.Count / 2) + (spacer * i), viewHeight - (buttons[i].Bounds.Height + _padding)));
                 _uiManager.RegisterControl(buttons[i]);
             }
         }

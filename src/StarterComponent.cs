@@ -25,10 +25,10 @@ namespace ShapeShipper
 
         public override void Awake()
         {
-            List<string> atlases = new List<string>();
-            atlases.Add("spawneffect");
+            List<string> spriteNames = new List<string>();
+            spriteNames.Add("spawneffect");
 
-            _effect = new ParticleSystem(Parent, atlases, "atlas", 15);
+            _effect = new ParticleSystem(Parent, spriteNames, "atlas", 15);
 
             _effect.ParticleMaxVelocityX = 200;
             _effect.ParticleMinVelocityX = -200;
